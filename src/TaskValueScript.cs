@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds the label that TaskScript writes the quest text into.
+/// </summary>
+public class TaskValueScript : MonoBehaviour {
+
+	public UILabel TaskDec;
+
+	
+}
