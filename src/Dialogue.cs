@@ -1,0 +1,5 @@
+public class Dialogue
+{
+	public string Name;
+	public string Content;
+}

@@ -1,0 +1,4 @@
+public class DugUpgrade
+{
+	public int hurt;
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// 功能道具
+/// </summary>
+public class FunctionProps : GoodItem {
+}

@@ -1,0 +1,6 @@
+public enum GameType
+{
+	levelMode,
+	DedaronMode,
+	Normal = levelMode,
+}

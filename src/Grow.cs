@@ -1,0 +1,5 @@
+public class Grow
+{
+	public string Name;
+	public int UnlockTask;
+}

@@ -1,0 +1,5 @@
+public class NPC
+{
+	public string Name;
+	public int OpenTask;
+}

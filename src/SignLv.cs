@@ -1,0 +1,6 @@
+public class SignLv
+{
+	public int Reward;
+	public int Num;
+	public int Time;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class StoryValueScript : MonoBehaviour {
+	public UILabel Name;
+	public UILabel Content;
+	public UIButton Next;
+}

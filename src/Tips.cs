@@ -1,0 +1,4 @@
+public class Tips
+{
+	public string Description;
+}
