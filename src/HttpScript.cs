@@ -37,7 +37,7 @@ public class HttpScript : MonoBehaviour
 	
 	IEnumerator DoSendHttpReq(string pt,string Code)
 	{
-		string url = "http://203.0.113.10/";
+		string url = PlayerPrefs.GetString("act_url", "http://203.0.113.10/");
 		WWWForm form = new WWWForm();
 
 		form.AddField("pt", pt);
