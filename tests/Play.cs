@@ -13,7 +13,7 @@ static class Play
 {
 	static Play()
 	{
-		Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Path.GetTempPath(), "GameTests-PlayerPrefs.txt"));
+		Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.txt"));
 	}
 
 	/// <summary>Forgets the last scene and the save.</summary>
