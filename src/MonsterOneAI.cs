@@ -38,6 +38,7 @@ public class MonsterOneAI : MonoBehaviour
 	{
 		this.x_borth_array = x_borth_array;
 		this.y_borth_array = y_borth_array;
+		MonsterListLayer = y_borth_array;
 		this.monster = monster;
 		blood = monster.Hp;
 		spriteRenderer = this.gameObject.GetComponentInChildren<SpriteRenderer>();
