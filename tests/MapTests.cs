@@ -15,7 +15,7 @@ public class MapTests
 		return isOver;
 	}
 
-	static MonsterOneAI Monster(int row) => Map.monsterList[row].monsterList[0].GetComponent<MonsterOneAI>();
+	static GameObject Monster(int row) => Map.monsterList[row].monsterList[0];
 
 	[Fact]
 	public void DiggingCracksABlockThenBreaksItAndReshapesTheCorners()
@@ -93,11 +93,11 @@ public class MapTests
 	public void AMonsterFallsIntoTheTunnelWalksAndTurnsAtTheWall()
 	{
 		Play.Start();
-		MonsterOneAI monster = Monster(2);
+		GameObject monster = Monster(2);
 		Play.Wait(0.5f);
 		Assert.Equal(3, BattleMap.PositionToCoordinateY(monster.transform.localPosition.y));
-		Assert.Contains(monster.gameObject, Map.monsterList[3].monsterList);
-		Assert.DoesNotContain(monster.gameObject, Map.monsterList[2].monsterList);
+		Assert.Contains(monster, Map.monsterList[3].monsterList);
+		Assert.DoesNotContain(monster, Map.monsterList[2].monsterList);
 		Assert.True(monster.transform.localPosition.x < 500);
 		Play.Wait(3.5f);
 		Assert.Equal("Right", monster.GetComponentInChildren<Animator>().CurrentState);
@@ -108,7 +108,7 @@ public class MapTests
 	public void AWalkingMonsterTurnsAtTheEdgeOfAHole()
 	{
 		Play.Start();
-		Transform monster = Map.monsterList[0].monsterList[0].transform;
+		Transform monster = Monster(0).transform;
 		Map.mapItemArray[4, 1].ResetSoil(4, 1, true);
 		Play.Wait(4);
 		Assert.Equal(0, monster.localPosition.y);
@@ -146,7 +146,7 @@ public class MapTests
 		Play.Start(2, TaskScript.HAS_ACCEPT);
 		GameDataScript.SetTaskTarget(1);
 		GameDataScript.SetTaskTargetMax(2);
-		GameObject monster = Map.monsterList[0].monsterList[0];
+		GameObject monster = Monster(0);
 		Map.mapItemArray[2, 4].ResetSoil(2, 4, true);
 		HeroStatus.BurnEffectFunction(20);
 		Play.Wait(8);
@@ -166,7 +166,7 @@ public class MapTests
 	{
 		Play.Start();
 		SceneRunner.Step();
-		GameObject boss = Map.monsterList[11].monsterList[0];
+		GameObject boss = Monster(11);
 		Assert.False(boss.activeSelf);
 		Hero.localPosition = BattleMap.SetPosition(2, 11);
 		HeroStatus.BurnEffectFunction(30);
