@@ -13,6 +13,7 @@ public class RankItemValueScript : MonoBehaviour {
 
 	void OnClick()
 	{
-		RankScript.Instance.OnClickGetRecords(gameObject);
+		if (RankBg1.gameObject.activeInHierarchy)
+			RankScript.Instance.OnClickGetRecords(gameObject);
 	}
 }
