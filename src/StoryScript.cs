@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// 对白：逐条显示 begin..end，点击下一条，结束后回到主界面
@@ -31,12 +32,20 @@ public class StoryScript : MonoBehaviour {
 		this.end = end;
 		if (!ConfigData.dialogue.ContainsKey(begin))
 		{
-			HidePanel();
+			StartCoroutine(HideNextFrame());
 			return;
 		}
 		GameControy.instance.HideMainPanel();
 		UIStory.SetActive(true);
 		ShowDialogue();
+	}
+
+	//没有对白：下一帧再回到主界面，不打断调用者
+	IEnumerator HideNextFrame()
+	{
+		yield return null;
+		if (!UIStory.activeSelf)
+			HidePanel();
 	}
 
 	void OnClickNext(GameObject go)
