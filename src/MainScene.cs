@@ -51,12 +51,12 @@ public static class MainScene
 		GameObject ui1 = Child("UI1", root);
 		gameControy.UI1 = ui1;
 		task.UITask = Panel<TaskValueScript>("UITask", ui1.transform).gameObject;
-		uiEvent.cunZhang = Npc("cunZhang", ui1.transform, false);
-		uiEvent.businessman = Npc("businessman", ui1.transform, true);
-		uiEvent.Upgrade = Npc("Upgrade", ui1.transform, true);
-		uiEvent.EndLess = Npc("EndLess", ui1.transform, true);
-		uiEvent.girl = Npc("girl", ui1.transform, true);
-		uiEvent.Transfer = Npc("Transfer", ui1.transform, false);
+		uiEvent.cunZhang = Npc("cunZhang", ui1.transform, false, -500);
+		uiEvent.businessman = Npc("businessman", ui1.transform, true, -300);
+		uiEvent.Upgrade = Npc("Upgrade", ui1.transform, true, -100);
+		uiEvent.EndLess = Npc("EndLess", ui1.transform, true, 100);
+		uiEvent.girl = Npc("girl", ui1.transform, true, 300);
+		uiEvent.Transfer = Npc("Transfer", ui1.transform, false, 500);
 		Fill(uiEvent, ui1.transform);
 		uiEvent.Loading.transform.parent = root;
 		uiEvent.LoadingTxt.transform.parent = uiEvent.Loading.transform;
@@ -81,6 +81,7 @@ public static class MainScene
 		shop.VipTimer.transform.parent = shop.VipTimerGO.transform;
 		shop.PrefabShopItem = Prefab(Fill(Add<ShopItemValueScript>("ShopItem", null)).gameObject);
 		Add<ShopScript>("ShopScript", root).UIShop = shop.gameObject;
+		UIEventListener.Get(Child("Close", shop.transform)).onClick += go => ShopScript.Instance.HidePanel();
 
 		Add<RechargeScript>("Recharge", root).UIRecharge = Panel<RechargeValueScript>("UIRecharge", root).gameObject;
 
@@ -135,9 +136,10 @@ public static class MainScene
 	/// <summary>
 	/// 村民：名字标签、头像、提示图标，按 TaskScript 读取的顺序
 	/// </summary>
-	static GameObject Npc(string name, Transform parent, bool hasIcon)
+	static GameObject Npc(string name, Transform parent, bool hasIcon, float x)
 	{
 		GameObject npc = Child(name, parent);
+		npc.transform.localPosition = new Vector3(x, 0, 0);
 		if (hasIcon)
 			Child("Icon", npc.transform).AddComponent<UISprite>();
 		Child("Name", npc.transform).AddComponent<UILabel>();
