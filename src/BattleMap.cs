@@ -130,8 +130,11 @@ public class BattleMap : MonoBehaviour {
 
 	public void NextLevel(int levelID)
 	{
-		PlayerPrefs.SetInt("levelID", levelID);
-		PlayerPrefs.DeleteKey("saveMap");
+		if (gameType == MAIN_GAME)
+		{
+			PlayerPrefs.SetInt("levelID", levelID);
+			PlayerPrefs.DeleteKey("saveMap");
+		}
 		BuildMap((Resources.Load("Map/" + levelID) as TextAsset).text);
 		GoOnGame();
 	}

@@ -10,11 +10,13 @@ public static class GameDataScript
 
 	public static int Money;
 	public static int Daimond;
-	public static int TaskId;
-	public static int TaskStatus;
-	public static int TaskTarget;
-	public static int TaskTargetCur;
-	public static int TaskTargetMax;
+	//任务数据赋值即保存：挑战结束时直接赋值回退
+	public static int TaskId { get { return taskId; } set { taskId = value; PlayerPrefs.SetInt("TaskId", value); } }
+	public static int TaskStatus { get { return taskStatus; } set { taskStatus = value; PlayerPrefs.SetInt("TaskStatus", value); } }
+	public static int TaskTarget { get { return taskTarget; } set { taskTarget = value; PlayerPrefs.SetInt("TaskTarget", value); } }
+	public static int TaskTargetCur { get { return taskTargetCur; } set { taskTargetCur = value; PlayerPrefs.SetInt("TaskTargetCur", value); } }
+	public static int TaskTargetMax { get { return taskTargetMax; } set { taskTargetMax = value; PlayerPrefs.SetInt("TaskTargetMax", value); } }
+	static int taskId, taskStatus, taskTarget, taskTargetCur, taskTargetMax;
 	public static int Story;
 	public static int DugLv;
 
@@ -52,11 +54,11 @@ public static class GameDataScript
 	{
 		Money = PlayerPrefs.GetInt("Money", 0);
 		Daimond = PlayerPrefs.GetInt("Daimond", 0);
-		TaskId = PlayerPrefs.GetInt("TaskId", 1);
-		TaskStatus = PlayerPrefs.GetInt("TaskStatus", 0);
-		TaskTarget = PlayerPrefs.GetInt("TaskTarget", 0);
-		TaskTargetCur = PlayerPrefs.GetInt("TaskTargetCur", 0);
-		TaskTargetMax = PlayerPrefs.GetInt("TaskTargetMax", 0);
+		taskId = PlayerPrefs.GetInt("TaskId", 1);
+		taskStatus = PlayerPrefs.GetInt("TaskStatus", 0);
+		taskTarget = PlayerPrefs.GetInt("TaskTarget", 0);
+		taskTargetCur = PlayerPrefs.GetInt("TaskTargetCur", 0);
+		taskTargetMax = PlayerPrefs.GetInt("TaskTargetMax", 0);
 		Story = PlayerPrefs.GetInt("Story", 0);
 		DugLv = PlayerPrefs.GetInt("DugLv", 1);
 		PropsList = LoadDictionary("PropsList");
@@ -66,11 +68,11 @@ public static class GameDataScript
 
 	public static void SetMoney(int v) { Money = v; PlayerPrefs.SetInt("Money", v); }
 	public static void SetDaimond(int v) { Daimond = v; PlayerPrefs.SetInt("Daimond", v); }
-	public static void SetTaskId(int v) { TaskId = v; PlayerPrefs.SetInt("TaskId", v); }
-	public static void SetTaskStatus(int v) { TaskStatus = v; PlayerPrefs.SetInt("TaskStatus", v); }
-	public static void SetTaskTarget(int v) { TaskTarget = v; PlayerPrefs.SetInt("TaskTarget", v); }
-	public static void SetTaskTargetCur(int v) { TaskTargetCur = v; PlayerPrefs.SetInt("TaskTargetCur", v); }
-	public static void SetTaskTargetMax(int v) { TaskTargetMax = v; PlayerPrefs.SetInt("TaskTargetMax", v); }
+	public static void SetTaskId(int v) { TaskId = v; }
+	public static void SetTaskStatus(int v) { TaskStatus = v; }
+	public static void SetTaskTarget(int v) { TaskTarget = v; }
+	public static void SetTaskTargetCur(int v) { TaskTargetCur = v; }
+	public static void SetTaskTargetMax(int v) { TaskTargetMax = v; }
 	public static void SetStory(int v) { Story = v; PlayerPrefs.SetInt("Story", v); }
 	public static void SetDugLv(int v) { DugLv = v; PlayerPrefs.SetInt("DugLv", v); }
 

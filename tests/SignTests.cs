@@ -136,6 +136,12 @@ public class SignTests
 		Play.Click("UIsign/Close");
 		Play.Wait(0.2f);
 		Assert.Equal("[ffff00]找回村长的钥匙[-]", Play.Text("UITask/TaskDec"));
+		Assert.Equal(101001, BattleMap.instance.mapData[6, 0]);
+		Assert.Equal(1, PlayerPrefs.GetInt("levelID"));
+		SceneRunner.Reset();
+		Play.Load();
+		Play.Wait(0.2f);
+		Assert.Equal(3, GameDataScript.TaskId);
 	}
 
 	[Fact]
