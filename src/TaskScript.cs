@@ -167,6 +167,8 @@ public class TaskScript : MonoBehaviour
 	//检查任务的状态。
 	IEnumerator CheckTaksStatus(int CurrentTid){
 		yield return new WaitForSeconds (0.1f);
+		if (CurrentTid != GameDataScript.TaskId)
+			yield break;
 
 		if (CurrentTid == 1 && GameDataScript.TaskStatus == 0) {
 			AcceptTask ();
@@ -257,12 +259,11 @@ public class TaskScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// While the loading panel is shown, gameStop pauses the game. Random.Range with int bounds
-	/// excludes the upper one, so tip id 0 and the last index are never picked.
+	/// While the loading panel is shown, gameStop pauses the game.
 	/// </summary>
 	public void ShowLoadingPanel(bool flag){
 		if (flag) {
-			int tipsId = Random.Range (1, ConfigData.Tips.Count);
+			int tipsId = Random.Range (1, ConfigData.Tips.Count + 1);
 			UIEvent.instance.LoadingTxt.text = ConfigData.Tips [tipsId].Description;
 			BattleMap.instance.gameStop = true;
 		} else {

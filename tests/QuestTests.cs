@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -47,6 +48,16 @@ public class QuestTests
 		return BattleMap.instance.chapterLogShow.label.text;
 	}
 
+	/// <summary>The texts the chapter log shows in turn over the next seconds.</summary>
+	static List<string> Logs(float seconds)
+	{
+		List<string> logs = new List<string>();
+		for (int i = 0; i < seconds * 30; i++, SceneRunner.Step())
+			if (BattleMap.instance.chapterLogShow.gameObject.activeSelf && Log() != "" && logs.LastOrDefault() != Log())
+				logs.Add(Log());
+		return logs;
+	}
+
 	[Fact]
 	public void NewGamePlaysTheStoryThenRunsTheFirstQuests()
 	{
@@ -90,10 +101,24 @@ public class QuestTests
 		Assert.False(UIEvent.instance.finger.activeSelf);
 
 		Kill(1);
-		Assert.Equal("镐头 解锁", Log());
+		Assert.Equal(new[] { "工匠 解锁", "冒险家 解锁", "镐头 解锁" }, Logs(6));
 		Assert.True(UIEvent.instance.Upgrade.activeSelf);
 		Assert.True(GameObject.Find("Upgrade/Hint"));
 		Assert.False(UIEvent.instance.girl.activeSelf);
+	}
+
+	[Fact]
+	public void LeavingAChallengeKeepsTheStoryQuestForItsNpc()
+	{
+		Play.NewSave();
+		Begin(3, TaskScript.FINISH);
+		TaskScript.Instance.LevelToDekaron();
+		Play.Click("UI1/Pause");
+		Play.Click("UIPause/LoadGame");
+		Play.Wait(0.5f);
+		Assert.Equal(3, GameDataScript.TaskId);
+		Assert.Equal(TaskScript.FINISH, GameDataScript.TaskStatus);
+		Assert.Equal(0, GameDataScript.Money);
 	}
 
 	[Fact]
@@ -153,7 +178,7 @@ public class QuestTests
 		Assert.Equal(stage, PlayerPrefs.GetInt("levelID"));
 		Assert.True(UIEvent.instance.Loading.activeSelf);
 		Assert.Contains(UIEvent.instance.LoadingTxt.text, ConfigData.Tips.Values.Select(t => t.Description));
-		Assert.Equal("灯光 解锁", Log());
+		Assert.Equal("血量 解锁", Log());
 		Assert.Equal(10, GameDataScript.Daimond);
 		Assert.Equal(2, PlayerPrefs.GetInt(TrophyScript.TROPHY_NUM_PRE + 10));
 		Play.Wait(2);
