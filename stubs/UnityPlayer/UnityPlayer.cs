@@ -1,12 +1,15 @@
 // Stand-in for the Unity player (the host program, not rebuilt). It loads MainScene, then reads typed
 // commands from standard input, one a line, and runs one frame after each:
-//   click PATH       tap the active object whose path ends with PATH (such as UIsign/BtnSign)
+//   click PATH       tap the first active object whose path ends with PATH (such as UIsign/BtnSign)
+//   click PATH N     tap the N-th (from 1, in scene order) such object
 //   type PATH TEXT   set that UIInput's value
 //   wait SECONDS     run frames of 1/30 s
 //   show             print every active UILabel as "path: text"
-//   quit             stop (so do the end of input and Application.Quit)
+//   quit             send GameQuitCallBack("") to the object Recharge, as the Android side does when the user
+//                    leaves the game, then stop; so does the end of input. Application.Quit stops at once
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 static class UnityPlayer
@@ -20,6 +23,8 @@ static class UnityPlayer
 		{
 			string[] words = line.Trim().Split(' ', 3);
 			GameObject go = words.Length > 1 ? GameObject.Find(words[1]) : null;
+			if (words[0] == "click" && words.Length > 2 && int.TryParse(words[2], NumberStyles.None, CultureInfo.InvariantCulture, out int n))
+				go = SceneRunner.Objects.Where(g => g.activeInHierarchy && (SceneRunner.PathOf(g) == words[1] || SceneRunner.PathOf(g).EndsWith("/" + words[1]))).ElementAtOrDefault(n - 1);
 			switch (words[0])
 			{
 				case "click":
@@ -41,12 +46,20 @@ static class UnityPlayer
 							Console.WriteLine(SceneRunner.PathOf(label) + ": " + label.GetComponent<UILabel>().text);
 					break;
 				case "quit":
+					Quit();
 					return;
 				default:
-					Console.WriteLine("commands: click PATH, type PATH TEXT, wait SECONDS, show, quit");
+					Console.WriteLine("commands: click PATH [N], type PATH TEXT, wait SECONDS, show, quit");
 					break;
 			}
 			SceneRunner.Step();
 		}
+		if (!SceneRunner.QuitRequested)
+			Quit();
+	}
+
+	static void Quit()
+	{
+		GameObject.Find("UI Root/Recharge").SendMessage("GameQuitCallBack", "");
 	}
 }
