@@ -1,5 +1,6 @@
 public class Props
 {
+	public int ID;
 	public string Name;
 	public string Description;
 	public int Icon;

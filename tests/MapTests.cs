@@ -18,20 +18,28 @@ public class MapTests
 	static GameObject Monster(int row) => Map.monsterList[row].monsterList[0];
 
 	[Fact]
-	public void DiggingCracksABlockThenBreaksItAndReshapesTheCorners()
+	public void TheArrowsDigOnceTheSlowPeriodIsOverAndStepIntoEmptyCells()
 	{
 		Play.Start();
-		MapItemBox box = Map.mapItemArray[2, 3];
-		List<string> cracks = new List<string>();
-		while (!Dig(2, 3))
-			if (cracks.LastOrDefault() != box.uiLw.spriteName)
+		MapItemBox box = Map.mapItemArray[1, 1];
+		Play.Click("Hero/upGo");
+		Assert.Equal(BattleMap.SetPosition(1, 0), Hero.localPosition);
+		Play.Click("Hero/downGo");
+		Play.Click("Hero/downGo");
+		Assert.Equal(99, HeroScript.instance.oxygen);
+		List<string> cracks = new List<string> { box.uiLw.spriteName };
+		while (Map.mapData[1, 1] != 100000)
+		{
+			Play.Click("Hero/downGo");
+			if (cracks.Last() != box.uiLw.spriteName)
 				cracks.Add(box.uiLw.spriteName);
-		Assert.Equal(new[] { "", "22", "23", "24", "25", "26", "27" }, cracks);
-		Assert.Equal(86, HeroScript.instance.oxygen);
-		Assert.Equal(100000, Map.mapData[2, 3]);
-		Assert.Equal("", box.uiLw.spriteName);
-		Assert.Equal("1001_13", box.uiSprite.spriteName);
-		Assert.Equal("1001_5", Map.mapItemArray[3, 3].uiSprite.spriteName);
+		}
+		Assert.Equal(new[] { "", "13", "14", "15", "16", "17", "" }, cracks);
+		Assert.Equal(93, HeroScript.instance.oxygen);
+		Assert.Equal("1001_14", box.uiSprite.spriteName);
+		Assert.Equal(BattleMap.SetPosition(1, 0), Hero.localPosition);
+		Play.Click("Hero/downGo");
+		Assert.Equal(BattleMap.SetPosition(1, 1), Hero.localPosition);
 	}
 
 	[Fact]
@@ -41,7 +49,7 @@ public class MapTests
 		Assert.False(Dig(0, 0));
 		Assert.False(Dig(4, 3));
 		Assert.Equal(100, HeroScript.instance.oxygen);
-		Assert.Equal(101000, Map.mapData[0, 0]);
+		Assert.Equal(101502, Map.mapData[0, 0]);
 	}
 
 	[Fact]
@@ -51,27 +59,35 @@ public class MapTests
 		PlayerPrefs.SetInt("Story", 1);
 		PlayerPrefs.SetInt("DugLv", 2);
 		Play.Load();
-		Assert.False(Dig(1, 1));
+		Play.Click("Hero/downGo");
 		Assert.Equal("13", Map.mapItemArray[1, 1].uiLw.spriteName);
-		Dig(1, 1); Dig(1, 1);
-		Assert.True(Dig(1, 1));
+		Play.Go("downGo");
+		Assert.Equal(96, HeroScript.instance.oxygen);
 	}
 
 	[Fact]
-	public void ALinkedClearEmptiesTheBlocksOfTheSameCondition()
+	public void ABrokenMarkedBlockClearsItsLinkedBlocksAndAnOreGoesIntoTheBag()
 	{
 		Play.Start();
-		MapItemBox box = Map.mapItemArray[2, 2];
-		while (!Dig(2, 2)) { }
-		box.StartCoroutine(box.ReduceLinkedSoilByCondition(2, 2, 50));
+		Play.Go("rightGo");
+		Play.Go("downGo");
+		while (Map.mapData[2, 2] != 100050)
+			Play.Click("Hero/downGo");
+		Assert.Equal("1001_10", Map.mapItemArray[2, 1].uiSprite.spriteName);
 		Play.Wait(0.1f);
 		Assert.Equal(1050, Map.mapData[3, 2]);
 		Play.Wait(0.5f);
 		Assert.Equal(100000, Map.mapData[3, 2]);
 		Assert.Equal(100000, Map.mapData[4, 2]);
 		Assert.Equal(1000, Map.mapData[1, 2]);
-		Assert.Equal(1000, Map.mapData[2, 1]);
 		Assert.Equal("1001_1", Map.mapItemArray[4, 2].uiSprite.spriteName);
+
+		GameObject ore = Map.mapItemArray[2, 4].GetComponentInChildren<GoodItem>().gameObject;
+		Play.Go("downGo", 3);
+		Assert.Equal(1, GameDataScript.PropsList[101]);
+		Assert.Contains("铜矿", Play.Tips());
+		Assert.False(ore.activeSelf);
+		Assert.Equal(100000, Map.mapData[2, 4]);
 	}
 
 	[Fact]
@@ -116,11 +132,12 @@ public class MapTests
 	}
 
 	[Fact]
-	public void AMonsterTouchingTheHeroHurtsIt()
+	public void AMonsterTouchingTheHeroHurtsItAndLeavesItInvincibleAWhile()
 	{
 		Play.Start();
 		Play.Wait(5);
 		Assert.Equal(9, HeroScript.instance.blood);
+		Assert.True(HeroStatus.IsInvincible());
 	}
 
 	[Fact]
@@ -141,24 +158,32 @@ public class MapTests
 	}
 
 	[Fact]
-	public void AMonsterDiesOnABurningHeroDropsItsPropAndCountsTheKill()
+	public void TheFireBurnsASlimeThatDropsAShieldForTheHero()
 	{
 		Play.Start(2, TaskScript.HAS_ACCEPT);
 		GameDataScript.SetTaskTarget(1);
 		GameDataScript.SetTaskTargetMax(2);
 		GameObject monster = Monster(0);
-		Map.mapItemArray[2, 4].ResetSoil(2, 4, true);
-		HeroStatus.BurnEffectFunction(20);
+		GameObject fire = Map.mapItemArray[0, 0].GetComponentInChildren<FunctionProps>().gameObject;
+		Play.Click("Hero/leftGo");
+		Assert.True(HeroStatus.IsBurnEffect());
+		Assert.False(HeroStatus.IsPropsInvincible());
+		Assert.False(fire.activeSelf);
+		Assert.Equal(101000, Map.mapData[0, 0]);
 		Play.Wait(8);
 		Assert.False(monster);
 		Assert.Equal(10, HeroScript.instance.blood);
 		Assert.Equal(101000, Map.mapData[6, 0]);
-		FunctionProps drop = Map.mapItemArray[2, 0].GetComponentInChildren<FunctionProps>();
+		FunctionProps drop = Map.mapItemArray[1, 0].GetComponentInChildren<FunctionProps>();
 		Assert.Equal(ConfigData.props[501], drop.props);
-		Assert.Same(drop.gameObject, Map.cacheGoodsObject.Single());
+		Assert.Same(fire, drop.gameObject);
 		Assert.IsType<FunctionProps>(drop.gameObject.GetComponent<GoodItem>());
 		Assert.Equal(1, GameDataScript.TaskTargetCur);
 		Assert.Equal(1, PlayerPrefs.GetInt(TrophyScript.TROPHY_NUM_PRE + 2));
+		Play.Click("Hero/rightGo");
+		Assert.True(HeroStatus.IsPropsInvincible());
+		Assert.False(fire.activeSelf);
+		Assert.False(GameDataScript.PropsList.ContainsKey(501));
 	}
 
 	[Fact]
@@ -168,9 +193,9 @@ public class MapTests
 		SceneRunner.Step();
 		GameObject boss = Monster(11);
 		Assert.False(boss.activeSelf);
-		Hero.localPosition = BattleMap.SetPosition(2, 11);
-		HeroStatus.BurnEffectFunction(30);
-		Play.Wait(0.1f);
+		Play.Go("leftGo");
+		Play.Go("rightGo", 3);
+		Play.Go("downGo", 11);
 		Assert.True(Map.bossBlood.gameObject.activeSelf);
 		Play.Wait(4);
 		Assert.True(Map.bossBlood.blood.fillAmount < 1);

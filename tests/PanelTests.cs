@@ -35,8 +35,6 @@ public class PanelTests
 
 	static void Pay(string n) => GameObject.Find("UI Root/Recharge").SendMessage("RechargeCallBack", n);
 
-	static void Hero(int x, int y) => HeroScript.instance.transform.localPosition = BattleMap.SetPosition(x, y);
-
 	[Fact]
 	public void PauseStopsResumesRestartsAndLeavesAChallenge()
 	{
@@ -56,7 +54,8 @@ public class PanelTests
 		Assert.False(BattleMap.instance.gameStop);
 		Assert.True(On("UI1") && !On("UIPause"));
 
-		Hero(3, 3);
+		Play.Go("rightGo", 2);
+		Play.Go("downGo", 3);
 		BattleMap.instance.mapData[0, 1] = 100000;
 		HeroScript.instance.blood = 0;
 		Play.Click("UI1/Pause");
@@ -85,7 +84,8 @@ public class PanelTests
 		HeroScript.instance.blood = 4;
 		Play.Wait(13);
 		Assert.Equal("", Play.Text("QuickBuy/Item/Price"));
-		Hero(3, 3);
+		Play.Go("rightGo", 2);
+		Play.Go("downGo", 3);
 		Play.Wait(13);
 		Assert.Equal("301", GameObject.Find("QuickBuy/Item/Icon").GetComponent<UISprite>().spriteName);
 		Assert.Equal("2", Play.Text("QuickBuy/Item/Price"));
@@ -169,12 +169,13 @@ public class PanelTests
 		Pay("6");
 		Assert.Equal(86400 + 604800, ShopScript.Instance.GetVipDeadLine());
 		Assert.Contains("成功购买特权！", Play.Tips());
-		Hero(3, 3);
-		Play.Wait(0.1f);
+		Play.Go("rightGo", 2);
+		Play.Go("downGo", 3);
 		GameObject.Find("UI Root/Recharge").SendMessage("GameQuitCallBack", "");
 		Assert.True(SceneRunner.QuitRequested);
-		Assert.Equal(3, PlayerPrefs.GetInt("saveHeroY"));
-		Assert.True(PlayerPrefs.HasKey("saveMap"));
+		Play.Load();
+		Assert.Equal(BattleMap.SetPosition(3, 3), HeroScript.instance.transform.localPosition);
+		Assert.Equal(100000, BattleMap.instance.mapData[3, 1]);
 	}
 
 	static void Buy(int id)

@@ -53,6 +53,24 @@ static class Play
 		SceneRunner.Step();
 	}
 
+	/// <summary>Taps one of the hero's arrows until the hero has stepped that many cells, digging on the way.</summary>
+	public static void Go(string arrow, int cells = 1)
+	{
+		for (int n = 0; n < cells; n++)
+		{
+			Vector3 from = HeroScript.instance.transform.localPosition;
+			for (int i = 0; i < 900 && HeroScript.instance.transform.localPosition == from; i++)
+				Click("Hero/" + arrow);
+		}
+	}
+
+	/// <summary>Runs frames until done, for at most the given seconds.</summary>
+	public static void Until(Func<bool> done, float seconds = 30)
+	{
+		for (int i = 0; i < seconds * 30 && !done(); i++)
+			SceneRunner.Step();
+	}
+
 	public static string Text(string path)
 	{
 		return GameObject.Find(path).GetComponent<UILabel>().text;

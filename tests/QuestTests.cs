@@ -80,14 +80,27 @@ public class QuestTests
 		Story();
 		Assert.Equal("[ffff00]消灭史莱姆(0/2)[-]", Play.Text(DEC));
 
-		HeroScript.instance.GetComponent<Status>().BurnEffectFunction(10);
-		Play.Wait(7);
+		Play.Go("leftGo");
+		Play.Until(() => GameDataScript.TaskTargetCur == 1);
+		Play.Wait(0.2f);
 		Assert.Equal("[ffff00]消灭史莱姆(1/2)[-]", Play.Text(DEC));
 		Assert.Equal(10, HeroScript.instance.blood);
-		Kill(1);
+		Play.Go("rightGo", 3);
+		Play.Go("downGo", 3);
+		Play.Until(() => GameDataScript.TaskId == 3);
+		Play.Wait(0.5f);
 		Assert.Equal(5, GameDataScript.Daimond);
-		Assert.Equal(3, GameDataScript.TaskId);
 		Assert.Equal("[ffff00]找回村长的钥匙[-]", Play.Text(DEC));
+
+		Play.Go("downGo", 8);
+		Play.Until(() => GameDataScript.TaskStatus == TaskScript.FINISH);
+		Assert.Equal(1, GameDataScript.PropsList[401]);
+		Play.Until(() => BattleMap.instance.heroCurrentM == 0, 15);
+		Play.Wait(0.5f);
+		Assert.Equal("[00ff00]把钥匙交给村长[-]", Play.Text(DEC));
+		Play.Click("UI1/cunZhang");
+		Story();
+		Assert.Equal(150, GameDataScript.Money);
 	}
 
 	[Fact]
@@ -138,7 +151,8 @@ public class QuestTests
 	{
 		Play.NewSave();
 		Begin(3, 0);
-		HeroScript.instance.transform.localPosition = BattleMap.SetPosition(3, 3);
+		Play.Go("rightGo", 2);
+		Play.Go("downGo", 3);
 		Kill(2, 3);
 		Assert.Equal("[00ff00]把钥匙交给村长[-]", Play.Text(DEC));
 		Play.Wait(0.5f);

@@ -123,7 +123,7 @@ public class SignTests
 		Play.Wait(2.5f);
 		Assert.Equal("[ffff00]挑战：消灭史莱姆[-]", Play.Text("UITask/TaskDec"));
 
-		HeroScript.instance.GetComponent<Status>().BurnEffectFunction(100);
+		Play.Go("leftGo");
 		for (int i = 0; i < 900 && GameDataScript.TaskId != 3; i++)
 			SceneRunner.Step();
 		Assert.Equal(3, GameDataScript.TaskId);
