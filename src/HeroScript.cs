@@ -14,7 +14,7 @@ public class HeroScript : MonoBehaviour {
 	public int bloodMax = 10;
 	public int oxygen = 100;
 	public int oxygenMax = 100;
-	public float hurtInvincible = 2;
+	const float HURT_INVINCIBLE = 2;  //受伤后的无敌时间
 	float grubTimeLimit;
 	Status status;
 
@@ -49,7 +49,7 @@ public class HeroScript : MonoBehaviour {
 		{
 			blood--;
 			status.isHurt = false;
-			status.InvincibleFunction(hurtInvincible);
+			status.InvincibleFunction(HURT_INVINCIBLE);
 		}
 	}
 
