@@ -199,8 +199,7 @@ public class MapTests
 		Assert.True(Map.bossBlood.gameObject.activeSelf);
 		Play.Wait(4);
 		Assert.True(Map.bossBlood.blood.fillAmount < 1);
-		for (int i = 0; i < 300 && boss; i++)
-			SceneRunner.Step();
+		Play.Until(() => !boss, 10);
 		Assert.False(boss);
 		Assert.Empty(Map.monsterList[11].monsterList);
 		Assert.True(Map.chapterLogShow.gameObject.activeSelf);

@@ -124,8 +124,7 @@ public class SignTests
 		Assert.Equal("[ffff00]挑战：消灭史莱姆[-]", Play.Text("UITask/TaskDec"));
 
 		Play.Go("leftGo");
-		for (int i = 0; i < 900 && GameDataScript.TaskId != 3; i++)
-			SceneRunner.Step();
+		Play.Until(() => GameDataScript.TaskId == 3);
 		Assert.Equal(3, GameDataScript.TaskId);
 		Assert.Equal(TaskScript.HAS_ACCEPT, GameDataScript.TaskStatus);
 		Assert.Equal(GameType.levelMode, BattleMap.instance.gameType);
