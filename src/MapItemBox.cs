@@ -59,7 +59,7 @@ public class MapItemBox : MonoBehaviour {
 				&&BattleMap.instance.mapData[x_array-1,y_array] %1000==conditionId)
             {
                 //改变此土块的外观
-                this.ResetSoil(x_array - 1, y_array, true);
+                BattleMap.instance.mapItemArray[x_array - 1, y_array].ResetSoil(x_array - 1, y_array, true);
 				//递归，继续对其连接的土块操作
                 StartCoroutine(ReduceLinkedSoilByCondition(x_array - 1, y_array,conditionId));
             }
@@ -68,7 +68,7 @@ public class MapItemBox : MonoBehaviour {
 				&&BattleMap.instance.mapData[x_array,y_array+1]%1000==conditionId)
             {
 				//改变此土块的外观
-                this.ResetSoil(x_array, y_array + 1, true);
+                BattleMap.instance.mapItemArray[x_array, y_array + 1].ResetSoil(x_array, y_array + 1, true);
                 //递归，继续对其连接的土块操作
                 StartCoroutine(ReduceLinkedSoilByCondition(x_array, y_array + 1,conditionId));
             }
@@ -77,7 +77,7 @@ public class MapItemBox : MonoBehaviour {
 				&&BattleMap.instance.mapData[x_array+1,y_array]%1000==conditionId)
             {
 				//改变此土块的外观
-                this.ResetSoil(x_array + 1, y_array, true);
+                BattleMap.instance.mapItemArray[x_array + 1, y_array].ResetSoil(x_array + 1, y_array, true);
                 //递归，继续对其连接的土块操作
                 StartCoroutine(ReduceLinkedSoilByCondition(x_array + 1, y_array,conditionId));
             }
@@ -85,7 +85,7 @@ public class MapItemBox : MonoBehaviour {
         if (y_array - 1 >= 0&&BattleMap.instance.mapData[x_array,y_array-1] / 1000 != 100
 				&&BattleMap.instance.mapData[x_array,y_array-1]%1000==conditionId)
             {
-                this.ResetSoil(x_array, y_array - 1, true);
+                BattleMap.instance.mapItemArray[x_array, y_array - 1].ResetSoil(x_array, y_array - 1, true);
                 //递归，继续对其连接的土块操作
                 StartCoroutine(ReduceLinkedSoilByCondition(x_array, y_array - 1,conditionId));
             }

@@ -316,11 +316,11 @@ public class MonsterOneAI : MonoBehaviour
 		if(drop.total > 0)
 		{
 			int rand = Random.Range(0,100);
-			if(rand <= drop.weight1)
+			if(rand < drop.weight1)
 				return drop.item1;
-			if(rand <= drop.weight1 + drop.weight2)
+			if(rand < drop.weight1 + drop.weight2)
 				return drop.item2;
-			if(rand <= drop.weight1 + drop.weight2 + drop.weight3)
+			if(rand < drop.weight1 + drop.weight2 + drop.weight3)
 				return drop.item3;
 			return drop.item4;
 		}

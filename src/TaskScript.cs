@@ -473,7 +473,7 @@ public class TaskScript : MonoBehaviour
 							BattleMap.instance.chapterLogShow.SetShow (str);
 						}
 					} 
-				} else {
+				} else if (GameDataScript.TaskTarget == Target) {
 					GameDataScript.SetTaskStatus (FINISH);
 					BattleMap.instance.chapterLogShow.gameObject.SetActive (true);
 					string str = BattleMap.instance.gameType == GameType.levelMode ? "complete" : "complete1";

@@ -81,6 +81,7 @@ public class MapTests
 		Assert.Equal(100000, Map.mapData[4, 2]);
 		Assert.Equal(1000, Map.mapData[1, 2]);
 		Assert.Equal("1001_1", Map.mapItemArray[4, 2].uiSprite.spriteName);
+		Assert.Equal("1001_12", Map.mapItemArray[2, 2].uiSprite.spriteName);
 
 		GameObject ore = Map.mapItemArray[2, 4].GetComponentInChildren<GoodItem>().gameObject;
 		Play.Go("downGo", 3);

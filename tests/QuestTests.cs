@@ -67,6 +67,8 @@ public class QuestTests
 		Story();
 		Assert.Equal(1, GameDataScript.Story);
 		Assert.Equal("[ffff00]去见村长[-]", Play.Text(DEC));
+		Assert.False(TaskScript.Instance.IsNpcHasTask(TaskScript.NPC_SR));
+		Assert.Equal(TaskScript.HAS_ACCEPT, GameDataScript.TaskStatus);
 
 		Play.Click("UI1/cunZhang");
 		Assert.Equal("很好，你来得正是时候。", Play.Text("UIStory/Content"));
